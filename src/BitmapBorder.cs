@@ -82,23 +82,32 @@ namespace alteLor.PhotoController
         {
 
             gx.FillRectangle(b,new Rectangle(offset.X,offset.Y,width,l));
-            // RotateFlip changes the bitmap in place, so the Graphics made before the turn no
-            // longer matches it. A new Graphics is needed before the next fill.
-            bitmap.RotateFlip(RotateFlipType.Rotate90FlipNone);
-            gx=Graphics.FromImage(bitmap);
+            Turn();
             // After one quarter turn the top edge is as long as the original height, so height is
             // used here instead of width.
             gx.FillRectangle(b,new Rectangle(offset.X,offset.Y,height,l));
-            bitmap.RotateFlip(RotateFlipType.Rotate90FlipNone);
-            gx=Graphics.FromImage(bitmap);
+            Turn();
 
             gx.FillRectangle(b,new Rectangle(offset.X,offset.Y,width,l));
-            bitmap.RotateFlip(RotateFlipType.Rotate90FlipNone);
-            gx=Graphics.FromImage(bitmap);
+            Turn();
             gx.FillRectangle(b,new Rectangle(offset.X,offset.Y,height,l));
-            // This last turn has no fill after it, so no new Graphics is made. The one left in gx
-            // was made before this turn.
-            bitmap.RotateFlip(RotateFlipType.Rotate90FlipNone);            
+            // After this last turn gx is a new Graphics on the bitmap, ready for another band.
+            Turn();
+        }
+
+        /// <summary>
+        /// Turns the bitmap a quarter. The Graphics drawn with no longer matches it, so it is
+        /// disposed and a new one made. libgdiplus frees a 24bpp bitmap twice when it is turned in
+        /// place after a Graphics drew on it, so a clone is turned instead.
+        /// </summary>
+        private void Turn()
+        {
+            gx.Dispose();
+            Bitmap turned=(Bitmap)bitmap.Clone();
+            bitmap.Dispose();
+            turned.RotateFlip(RotateFlipType.Rotate90FlipNone);
+            bitmap=turned;
+            gx=Graphics.FromImage(bitmap);
         }
 
         /// <summary>

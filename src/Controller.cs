@@ -1540,6 +1540,9 @@ namespace alteLor.PhotoController
             eps.Param[1] = ep2;
             MemoryStream ms = new MemoryStream();
             oldImage.Save(ms, ici, eps);
+            // The encoded picture read back becomes the working image, as the GIF branches keep the
+            // quantized one. The stream stays open for the image's lifetime.
+            oldImage = Image.FromStream(ms);
             ep2.Dispose();
             eps.Dispose();
 
@@ -1796,7 +1799,7 @@ namespace alteLor.PhotoController
                     }
                 case FilterStyle.EdgeDetectVertical:
                     {
-                        bpTemp.EdgeDetectHorizontal();
+                        bpTemp.EdgeDetectVertical();
                         break;
                     }
                 case FilterStyle.EdgeDetectKirsh:

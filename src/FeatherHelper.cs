@@ -69,10 +69,8 @@ namespace alteLor.PhotoController
 
                 //Step 2: perform feathering operator pixel by pixel.
                 Point bmpsize=PixelSize(bitmapFeathering);
-                // The same row stride is used for all four locked buffers. That holds only because
-                // each is locked as 32bpp ARGB with the same width.
-                int totalwidth=calWidth(bitmapFeathering);
-                
+                // Each locked buffer is walked with its own row stride: the background and the mask
+                // may be wider than the foreground, and a locked part keeps its bitmap's stride.
                 byte* p, pFor, pBkg, pMask;
                 p=(byte*) bitmapDataFea.Scan0.ToPointer();
                 pBkg=(byte*) bitmapDataBkg.Scan0.ToPointer();
@@ -86,10 +84,10 @@ namespace alteLor.PhotoController
                 
                 for(int j=0;j<bmpsize.Y;j++)
                 {
-                    p0=PixelAt(0,j,p,totalwidth);
-                    p2=PixelAt(0,j,pFor,totalwidth);
-                    p1=PixelAt(0,j,pBkg,totalwidth);
-                    p3=PixelAt(0,j,pMask,totalwidth);
+                    p0=PixelAt(0,j,p,bitmapDataFea.Stride);
+                    p2=PixelAt(0,j,pFor,bitmapDataFor.Stride);
+                    p1=PixelAt(0,j,pBkg,bitmapDataBkg.Stride);
+                    p3=PixelAt(0,j,pMask,bitmapDataMsk.Stride);
                    
                     for(int i=0;i<bmpsize.X;i++)
                     {
