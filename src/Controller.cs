@@ -936,7 +936,7 @@ namespace alteLor.PhotoController
                                 ptLeftUp = new Point(0, height / 2 - Height / 2);
 
                                 g.DrawImage(oldImage, ptLeftUp.X, ptLeftUp.Y,
-                                      new Rectangle(new Point(0, 0), new Size(Width, height)), GraphicsUnit.Pixel);
+                                      new Rectangle(new Point(Width / 2 - width / 2, 0), new Size(width, Height)), GraphicsUnit.Pixel);
                             }
                             else
                             {
