@@ -1604,7 +1604,12 @@ namespace alteLor.PhotoController
                 transTemp.SetResolution(oldImage.HorizontalResolution, oldImage.VerticalResolution);
                 Graphics g = Graphics.FromImage(transTemp);
                 InitGraphics(ref g);
-                g.DrawImage(oldImage, imageRect(), 0, 0, Width, Height, GraphicsUnit.Pixel, imageAttributes);
+                // The source is drawn from a 32bppArgb copy: libgdiplus leaves the alpha of a source
+                // without one at full and darkens its colours instead.
+                using (Bitmap argbTemp = new Bitmap(oldImage))
+                {
+                    g.DrawImage(argbTemp, imageRect(), 0, 0, Width, Height, GraphicsUnit.Pixel, imageAttributes);
+                }
                 oldImage = (Image)transTemp.Clone();
 
                 g.Dispose();

@@ -10,10 +10,10 @@ namespace alteLor.PhotoController.Tests
     /// </summary>
     internal static class Pictures
     {
-        public static readonly Color TopLeft = Color.FromArgb(255, 0, 0);
-        public static readonly Color TopRight = Color.FromArgb(0, 0, 255);
-        public static readonly Color BottomLeft = Color.FromArgb(0, 128, 0);
-        public static readonly Color BottomRight = Color.FromArgb(255, 255, 0);
+        public static readonly Color TopLeft = Color.FromArgb(200, 60, 40);
+        public static readonly Color TopRight = Color.FromArgb(40, 90, 200);
+        public static readonly Color BottomLeft = Color.FromArgb(60, 160, 80);
+        public static readonly Color BottomRight = Color.FromArgb(230, 210, 70);
 
         /// <summary>
         /// A picture in four coloured quarters. It gets 96 DPI, as a loaded file has: on Mono a
