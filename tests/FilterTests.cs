@@ -103,7 +103,7 @@ namespace alteLor.PhotoController.Tests
             Image result = Filtered(Steps(), FilterStyle.EdgeEnhance, 0);
             Assert.Equal(0, Pictures.At(result, 5, 5).R);
             Assert.True(Pictures.At(result, 19, 5).R > 10);
-            Assert.Equal(0, Pictures.At(Filtered(Steps(), FilterStyle.EdgeEnhance, 20), 10, 5).R - 10);
+            Assert.Equal(10, Pictures.At(Filtered(Steps(), FilterStyle.EdgeEnhance, 20), 10, 5).R);
         }
 
         [Fact]
