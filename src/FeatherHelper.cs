@@ -132,28 +132,6 @@ namespace alteLor.PhotoController
         }
 
         /// <summary>
-        /// Calculate the bitmap's width. It is the bitmap width in practice.
-        /// </summary>
-        /// <param name="bitmap"></param>
-        /// <returns>The width</returns>
-        internal unsafe static int calWidth(Bitmap bitmap)
-        {
-            int totalwidth;
-            GraphicsUnit unit=GraphicsUnit.Pixel;
-
-            RectangleF rect=bitmap.GetBounds(ref unit);
-            // For a 32-bit pixel the byte count is already a multiple of 4, so the rounding below
-            // leaves it unchanged. For example 3 pixels are 12 bytes.
-            totalwidth=(int)(rect.Width)*sizeof(PixelData);
-            if(totalwidth%4!=0)
-            {
-                totalwidth=4*(totalwidth/4+1);
-            }
-
-            return totalwidth;
-        }
-
-        /// <summary>
         /// Calculate the pixel at certain position.
         /// </summary>
         /// <param name="x">The x-position of the pixel</param>
