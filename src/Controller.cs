@@ -1541,8 +1541,10 @@ namespace alteLor.PhotoController
             MemoryStream ms = new MemoryStream();
             oldImage.Save(ms, ici, eps);
             // The encoded picture read back becomes the working image, as the GIF branches keep the
-            // quantized one. The stream stays open for the image's lifetime.
-            oldImage = Image.FromStream(ms);
+            // quantized one, with the resolution it had. The stream stays open for the image's lifetime.
+            Bitmap saved = (Bitmap)Image.FromStream(ms);
+            saved.SetResolution(oldImage.HorizontalResolution, oldImage.VerticalResolution);
+            oldImage = saved;
             ep2.Dispose();
             eps.Dispose();
 
@@ -2377,6 +2379,13 @@ namespace alteLor.PhotoController
         /// </summary>
         private void InitBitmap()
         {
+			// libgdiplus gives no resolution to a JPEG that states none or to a Bitmap made in code.
+			// Every edit copies the resolution, so such a picture gets 96 dpi, as GDI+ reports.
+			Bitmap loaded = oldImage as Bitmap;
+			if (loaded != null && (loaded.HorizontalResolution <= 0 || loaded.VerticalResolution <= 0))
+			{
+				loaded.SetResolution(96, 96);
+			}
 			// Stamps only when Version.VersionId is negative and the shared flag is still false.
 			// This runs after every load and every Reset.
 			if (Version.VersionId < 0 &&	!writeCopyright)

@@ -53,6 +53,7 @@ namespace alteLor.PhotoController
             // can be freed here.
             if(bitmapFeathering!=null){ bitmapFeathering.Dispose(); bitmapFeathering=null;}
             bitmapFeathering=new Bitmap(bitmapForeground.Width,bitmapForeground.Height,bitmapForeground.PixelFormat);
+            bitmapFeathering.SetResolution(bitmapForeground.HorizontalResolution,bitmapForeground.VerticalResolution);
             unsafe
             {
                 // Step 1: lock the bits of all four bitmap

@@ -70,6 +70,38 @@ namespace alteLor.PhotoController.Tests
             Assert.False(File.Exists(Path.Combine(folder, "d.png")));
         }
 
+        [Fact]
+        public void ASavedJpegLoadedAgainCanBeEdited()
+        {
+            string file = Path.Combine(folder, "again.jpg");
+            new Controller(Pictures.Quarters()).Save(file);
+            using (Controller c = new Controller(file))
+            {
+                Assert.Equal(new Size(80, 60), c.Scale(80, 80).Size);
+                Assert.Equal(new Size(40, 30), c.Crop(0, 0, 40, 30).Size);
+                c.Filter(new Filters(FilterStyle.Sharpen));
+                Assert.Equal(102, Pictures.At(c.Transparent(40), 5, 5).A);
+            }
+        }
+
+        [Fact]
+        public void EditsGoOnAfterFeatherAndAfterSavingToAnImage()
+        {
+            Bitmap picture = Pictures.Quarters();
+            picture.SetResolution(72, 72);
+            Controller feathered = new Controller(picture), saved = new Controller(picture);
+            FeatherBuilder builder = new FeatherBuilder(40, 30) { Band = 4, BackgroundColor = Color.White };
+            builder.BuildRectangleMask(new Rectangle(0, 0, 40, 30));
+            Assert.Equal(72, feathered.Feather(builder).HorizontalResolution);
+            Assert.Equal(72, saved.Save(80).HorizontalResolution);
+            foreach (Controller c in new[] { feathered, saved })
+            {
+                Assert.Equal(new Size(80, 60), c.Scale(80, 80).Size);
+                c.Filter(new Filters(FilterStyle.Sharpen));
+                Assert.Equal(102, Pictures.At(c.Transparent(40), 5, 5).A);
+            }
+        }
+
         [Theory]
         [InlineData(CompressionType.GifOctreeQuantizer, 16, 0)]
         [InlineData(CompressionType.GifWebSafe, 216, 26)]
