@@ -570,7 +570,7 @@ namespace alteLor.PhotoController
         /// <summary>
         /// Copies the picture out as 32bpp ARGB, row after row.
         /// </summary>
-        private static unsafe PixelData[] ReadPixels(Bitmap bmp)
+        internal static unsafe PixelData[] ReadPixels(Bitmap bmp)
         {
             PixelData[] pixels=new PixelData[bmp.Width*bmp.Height];
             BitmapData data=bmp.LockBits(new Rectangle(0,0,bmp.Width,bmp.Height),ImageLockMode.ReadOnly,PixelFormat.Format32bppArgb);

@@ -67,15 +67,8 @@ namespace alteLor.PhotoController
         /// </summary>
         protected static int[] ReadPixels(Image image)
         {
-            int[] pixels=new int[image.Width*image.Height];
             using(Bitmap copy=new Bitmap(image))
-            {
-                BitmapData source=copy.LockBits(new Rectangle(0,0,copy.Width,copy.Height),ImageLockMode.ReadOnly,PixelFormat.Format32bppArgb);
-                for(int y=0;y<copy.Height;y++)
-                    Marshal.Copy(new IntPtr(source.Scan0.ToInt64()+(long)y*source.Stride),pixels,y*copy.Width,copy.Width);
-                copy.UnlockBits(source);
-            }
-            return pixels;
+                return Array.ConvertAll(BitmapFilter.ReadPixels(copy),p=>p.alpha<<24|p.red<<16|p.green<<8|p.blue);
         }
 
         protected bool IsTransparent(int argb)
