@@ -16,8 +16,7 @@ namespace alteLor.PhotoController.Tests
         public static readonly Color BottomRight = Color.FromArgb(230, 210, 70);
 
         /// <summary>
-        /// A picture in four coloured quarters. It gets 96 DPI, as a loaded file has: on Mono a
-        /// bitmap made in code has none, and the Controller copies the resolution of what it holds.
+        /// A picture in four coloured quarters, at 96 DPI.
         /// </summary>
         public static Bitmap Quarters(int width = 40, int height = 30)
         {
