@@ -346,9 +346,10 @@ namespace alteLor.PhotoController
 					_oldImage.Dispose();
 				}
 				// GDI+ needs the stream to stay open for the lifetime of an image created from it.
-				// The caller must not close it while the controller is in use.
+				// The caller must not close it while the controller is in use. The stream is read
+				// once, so the copy Reset restores is a clone of the working image.
 				oldImage=Image.FromStream(stream);
-				_oldImage=Image.FromStream(stream);
+				_oldImage=(Image)oldImage.Clone();
 				writeCopyright=false;
 				oldPixelFormat=oldImage.PixelFormat;
 				InitBitmap();
@@ -1296,7 +1297,9 @@ namespace alteLor.PhotoController
 
             if (fi.Exists)
                 File.Delete(fi.FullName);
-            Save(DestFileName, CompressionType.CompressionNone, Quality, PhotoFormat.Jpeg, false);
+            // The format follows the extension; a GIF takes Quality as the octree's colour count.
+            PhotoFormat photoFormat = temp == ".gif" ? PhotoFormat.Gif : temp.StartsWith(".tif") ? PhotoFormat.Tif : PhotoFormat.Jpeg;
+            Save(DestFileName, photoFormat == PhotoFormat.Gif ? CompressionType.GifOctreeQuantizer : CompressionType.CompressionNone, Quality, photoFormat, false);
         }
         public void Save(string DestFileName, CompressionType compressionType)
         {

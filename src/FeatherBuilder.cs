@@ -198,9 +198,8 @@ namespace alteLor.PhotoController
                 bitmapTile.Dispose();
                 bitmapTile=null;
             }
-            // This overload copies the tile but does not rebuild the background, so the new tile
-            // shows only after the next background rebuild.
             bitmapTile=new Bitmap(bitmap);
+            createBackground();
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.IO.Compression;
 using System.Reflection;
 using Xunit;
 
@@ -17,17 +18,25 @@ namespace alteLor.PhotoController.Tests
         {
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
             Pictures.Quarters().Save(file, ImageFormat.Png);
+            // A stream that cannot seek back, as a download, is read once.
+            MemoryStream packed = new MemoryStream();
+            using (GZipStream zip = new GZipStream(packed, CompressionMode.Compress, true))
+                Pictures.Quarters().Save(zip, ImageFormat.Png);
+            packed.Position = 0;
             try
             {
                 using (Controller fromFile = new Controller(file))
                 using (FileStream stream = File.OpenRead(file))
                 using (Controller fromStream = new Controller(stream))
+                using (Controller fromOnePass = new Controller(new GZipStream(packed, CompressionMode.Decompress)))
                 using (Controller fromImage = new Controller(Pictures.Quarters()))
                 {
-                    foreach (Controller c in new[] { fromFile, fromStream, fromImage })
+                    foreach (Controller c in new[] { fromFile, fromStream, fromOnePass, fromImage })
                     {
                         Assert.Equal(40, c.Width);
                         Assert.Equal(30, c.Height);
+                        Assert.Equal(Pictures.TopRight, Pictures.At(c.Image, 39, 0));
+                        c.Reset();
                         Assert.Equal(Pictures.TopRight, Pictures.At(c.Image, 39, 0));
                     }
                 }

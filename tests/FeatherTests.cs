@@ -87,6 +87,9 @@ namespace alteLor.PhotoController.Tests
                 Assert.Equal(Color.Lime.ToArgb(), Pictures.At(result, 4, 0).ToArgb());
                 Assert.Equal(Color.Lime.ToArgb(), Pictures.At(result, 36, 36).ToArgb());
                 Assert.Equal(Color.Blue.ToArgb(), Pictures.At(result, 5, 0).ToArgb());
+                builder.LoadTileBitmap(Pictures.Plain(Color.Yellow, 4, 4));
+                result = new Controller(Pictures.Plain(Color.Red, 40, 40)).Feather(builder);
+                Assert.Equal(Color.Yellow.ToArgb(), Pictures.At(result, 4, 0).ToArgb());
             }
             finally
             {

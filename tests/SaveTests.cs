@@ -66,6 +66,13 @@ namespace alteLor.PhotoController.Tests
                 Assert.Equal(ImageFormat.Tiff, saved.RawFormat);
                 Assert.True(Near(saved, picture, 0));
             }
+            // With a quality the extension chooses the format.
+            c.Save(tiff, 90);
+            c.Save(Path.Combine(folder, "e.gif"), 90);
+            using (Image saved = Image.FromFile(tiff))
+                Assert.Equal(ImageFormat.Tiff, saved.RawFormat);
+            using (Image saved = Image.FromFile(Path.Combine(folder, "e.gif")))
+                Assert.Equal(ImageFormat.Gif, saved.RawFormat);
             Assert.Throws<PhotoControllerException>(() => c.Save(Path.Combine(folder, "d.png"), 75));
             Assert.False(File.Exists(Path.Combine(folder, "d.png")));
         }
