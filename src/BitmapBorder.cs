@@ -202,8 +202,8 @@ namespace alteLor.PhotoController
 
         public void Comb()
         {
-            // Math.Sign of a positive value is 1, so h works out equal to Length.
-            float h=Length*(float)Math.Sign(Math.PI/3);
+            // h is the height of a regular hexagon's upper half, Length*sin(60 degrees).
+            float h=Length*(float)Math.Sin(Math.PI/3);
             PointF[] points=new PointF[]
             {
                 

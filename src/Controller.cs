@@ -1179,6 +1179,8 @@ namespace alteLor.PhotoController
             g.DrawImage(colorTemp, new Rectangle(0, 0, width, height), 0, 0, width, height, GraphicsUnit.Pixel, imageAttributes);
             g.Dispose();
             oldImage = (Image)colorTemp.Clone();
+            colorTemp.Dispose();
+            imageAttributes.Dispose();
             #endregion
             return (Image)oldImage.Clone();
         }

@@ -138,7 +138,8 @@ namespace alteLor.PhotoController
             {
                 case FeatherBackgroundStyle.UseColor:
                     Graphics gx=Graphics.FromImage(bitmapBackground);
-                    gx.FillRectangle(new SolidBrush(BackgroundColor),0,0,bitmapBackground.Width,bitmapBackground.Height);
+                    using(SolidBrush brush=new SolidBrush(BackgroundColor))
+                        gx.FillRectangle(brush,0,0,bitmapBackground.Width,bitmapBackground.Height);
                     gx.Dispose();
                     break;
                 case FeatherBackgroundStyle.UseBitmap:
@@ -260,7 +261,7 @@ namespace alteLor.PhotoController
             for(int i=1;i<=this._Band;i++)
             {
                 int col=255*i/Band;
-                // Each ring gets a new SolidBrush; these brushes are not disposed here.
+                // Each ring gets a new SolidBrush, disposed once the ring is filled.
                 b=new SolidBrush(Color.FromArgb(col,col,col));
                 x=Band-i;
                 if(x==0)
@@ -270,6 +271,7 @@ namespace alteLor.PhotoController
                     points=this.FixPoints(pt,x);
                     gx.FillClosedCurve(b,points,fillmode,tension);
                 }
+                b.Dispose();
             }
             gx.Dispose();
 
@@ -306,6 +308,7 @@ namespace alteLor.PhotoController
                     points=this.FixPoints(pt,x);
                     gx.FillClosedCurve(b,points,fillmode,tension);
                 }
+                b.Dispose();
             }
             gx.Dispose();
 
@@ -358,6 +361,7 @@ namespace alteLor.PhotoController
                     Rectangle rect=new Rectangle(x-t,y-t,width+t*2,height+t*2);
                     gx.FillEllipse(b,rect);
                 }
+                b.Dispose();
             }
             gx.Dispose();
         }
@@ -390,6 +394,7 @@ namespace alteLor.PhotoController
                     RectangleF rect=new RectangleF(x-t,y-t,width+t*2,height+t*2);
                     gx.FillEllipse(b,rect);
                 }
+                b.Dispose();
             }
             gx.Dispose();
         }
@@ -428,7 +433,9 @@ namespace alteLor.PhotoController
                     GraphicsPath p=new GraphicsPath(points,path.PathTypes,FillMode.Winding);
                     p.CloseAllFigures();
                     gx.FillPath(b,p);
+                    p.Dispose();
                 }
+                b.Dispose();
             }
             gx.Dispose();
         }
@@ -480,6 +487,7 @@ namespace alteLor.PhotoController
                     // are rounded, while the innermost shape is a sharp polygon.
                     gx.FillClosedCurve(b,pt,fillmode);
                 }
+                b.Dispose();
             }
             gx.Dispose();
         }
@@ -511,6 +519,7 @@ namespace alteLor.PhotoController
                     pt=FixPoints(points,x);
                     gx.FillClosedCurve(b,pt,fillmode);
                 }
+                b.Dispose();
             }
             gx.Dispose();
         }
@@ -564,6 +573,7 @@ namespace alteLor.PhotoController
                     Rectangle rect=new Rectangle(x-t,y-t,width+t*2,height+t*2);
                     gx.FillRectangle(b,rect);
                 }
+                b.Dispose();
             }
             gx.Dispose();
         }
@@ -596,6 +606,7 @@ namespace alteLor.PhotoController
                     RectangleF rect=new RectangleF(x-t,y-t,width+t*2,height+t*2);
                     gx.FillRectangle(b,rect);
                 }
+                b.Dispose();
             }
             gx.Dispose();
         }
