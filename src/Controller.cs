@@ -20,7 +20,7 @@ namespace alteLor.PhotoController
 		/// the newly loaded picture.
 		/// </summary>
 		private static bool writeCopyright=false;
-		#region SomeFields
+		#region Fields
 		/// <summary>
 		/// 是否已经释放
 		/// </summary>
@@ -276,11 +276,11 @@ namespace alteLor.PhotoController
 				InitBitmap();
 
 			}
-			catch(Exception ane)
+			catch(Exception ex)
 			{
 				// Any failure, including one from InitBitmap, is rethrown as
 				// PhotoControllerException carrying only the original message.
-				throw new PhotoControllerException(ane.Message);
+				throw new PhotoControllerException(ex.Message);
 			}
 		}
         /// <summary>
@@ -316,9 +316,9 @@ namespace alteLor.PhotoController
 				InitBitmap();
 
 			}
-			catch(Exception anx)
+			catch(Exception ex)
 			{
-				throw new PhotoControllerException(anx.Message);
+				throw new PhotoControllerException(ex.Message);
 			}	
 		}
         /// <summary>
@@ -355,9 +355,9 @@ namespace alteLor.PhotoController
 				InitBitmap();
 
 			}
-			catch(Exception ani)
+			catch(Exception ex)
 			{
-				throw new PhotoControllerException(ani.Message);
+				throw new PhotoControllerException(ex.Message);
 			}
 			
 		}
@@ -573,13 +573,13 @@ namespace alteLor.PhotoController
             int width = Width;
             int height = Height;
 
-            double hip = Math.Sin(angle * Math.PI / 180);
-            double sep = Math.Cos(angle * Math.PI / 180);
+            double sin = Math.Sin(angle * Math.PI / 180);
+            double cos = Math.Cos(angle * Math.PI / 180);
             // This is the bounding box of the turned image: newH = |sin|·w + |cos|·h and newW =
             // |cos|·w + |sin|·h. For 100x50 at 30° that gives 0.5·100 + 0.866·50 = 93.3, rounded
             // to 93 high, and 0.866·100 + 0.5·50 = 111.6, rounded to 112 wide.
-            int newImageHeight = System.Convert.ToInt32(Math.Abs(hip * width) + Math.Abs(sep * height));
-            int newImageWidth = System.Convert.ToInt32(Math.Abs(sep * width) + Math.Abs(hip * height));
+            int newImageHeight = System.Convert.ToInt32(Math.Abs(sin * width) + Math.Abs(cos * height));
+            int newImageWidth = System.Convert.ToInt32(Math.Abs(cos * width) + Math.Abs(sin * height));
             Bitmap rotateTemp = BuildSameImage(newImageWidth, newImageHeight);
             #region Transformation
             Graphics g = Graphics.FromImage(rotateTemp);
@@ -597,26 +597,26 @@ namespace alteLor.PhotoController
             // 26, close to the 25 px the bottom-left corner moves left.
             if (angle < 90 && angle > 0)
             {
-                left = newImageWidth - (int)Math.Abs(width * sep);
+                left = newImageWidth - (int)Math.Abs(width * cos);
                 top = 0;
                 g.Transform = new Matrix(1, 0, 0, 1, left, top);
             }
             else if (angle > 90 && angle < 180)
             {
                 left = newImageWidth;
-                top = newImageHeight - (int)Math.Abs(width * hip);
+                top = newImageHeight - (int)Math.Abs(width * sin);
                 g.Transform = new Matrix(1, 0, 0, 1, left, top);
             }
             else if (angle > 180 && angle < 270)
             {
-                left = newImageWidth - (int)Math.Abs(height * hip);
+                left = newImageWidth - (int)Math.Abs(height * sin);
                 top = newImageHeight;
                 g.Transform = new Matrix(1, 0, 0, 1, left, top);
             }
             else if (angle > 270 && angle < 360)
             {
                 left = 0;
-                top = newImageHeight - (int)Math.Abs(height * sep);
+                top = newImageHeight - (int)Math.Abs(height * cos);
                 g.Transform = new Matrix(1, 0, 0, 1, left, top);
             }
             // RotateTransform prepends by default, so points are rotated first and then shifted by
@@ -1196,7 +1196,7 @@ namespace alteLor.PhotoController
             {
                 default:
                     {
-                        #region NotThing
+                        #region Nothing
                         return (Image)oldImage.Clone();
 
                         #endregion
