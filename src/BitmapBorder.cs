@@ -114,7 +114,7 @@ namespace alteLor.PhotoController
         /// Fills all four edges in one call without rotating, so the orientation of a hatch pattern
         /// stays the same on every side.
         /// </summary>
-        private void DrawBorderA(Brush b,int l)
+        private void DrawBorderWithoutTurning(Brush b,int l)
         {
             Rectangle[] rectarray=new Rectangle[]
             {
@@ -127,7 +127,7 @@ namespace alteLor.PhotoController
             gx.FillRectangles(b,rectarray);
         }
 
-        public void Customer()
+        public void Customize()
         {
             DrawBorder(this.Brush,this.Length);
         }
@@ -251,7 +251,7 @@ namespace alteLor.PhotoController
             if(this.Colors.Length<2)
                 throw new PhotoControllerException("This border style needs at least two color in Colors property!");
             HatchBrush b=new HatchBrush(hs,Colors[0],Colors[1]);
-            DrawBorderA(b,Length);
+            DrawBorderWithoutTurning(b,Length);
             b.Dispose();
         }
         

@@ -115,7 +115,7 @@ namespace alteLor.PhotoController
         /// Returns a new 1 bit per pixel picture: white where a pixel's brightness reaches the
         /// threshold, black elsewhere.
         /// </summary>
-        public static Bitmap ConvertTo1bbpIndexed(Bitmap source,int threshold)
+        public static Bitmap ConvertTo1bppIndexed(Bitmap source,int threshold)
         {
             int width=source.Width;
             PixelData[] pixels=ReadPixels(source);

@@ -1222,7 +1222,7 @@ namespace alteLor.PhotoController
                     {
                         #region BlackWhite
                         Bitmap blackWhiteTemp = new Bitmap(oldImage);
-                        oldImage = BitmapFilter.ConvertTo1bbpIndexed(blackWhiteTemp, 128);
+                        oldImage = BitmapFilter.ConvertTo1bppIndexed(blackWhiteTemp, 128);
                         if (blackWhiteTemp != null)
                         {
                             blackWhiteTemp.Dispose();
@@ -1947,7 +1947,7 @@ namespace alteLor.PhotoController
                 case PhotoBorderStyle.Customize:
                     {
                         bb.Brush = borders.Brush;
-                        bb.Customer();
+                        bb.Customize();
                         break;
                     }
                 case PhotoBorderStyle.Sawtooth:
