@@ -79,40 +79,40 @@ namespace alteLor.PhotoController
                 pMask=(byte*) bitmapDataMsk.Scan0.ToPointer();
 
                 
-                PixelData* p0, p1, p2, p3;
+                PixelData* pixelFea, pixelBkg, pixelFor, pixelMsk;
                 byte r,g,b;
                 int x;
                 
                 for(int j=0;j<bmpsize.Y;j++)
                 {
-                    p0=PixelAt(0,j,p,bitmapDataFea.Stride);
-                    p2=PixelAt(0,j,pFor,bitmapDataFor.Stride);
-                    p1=PixelAt(0,j,pBkg,bitmapDataBkg.Stride);
-                    p3=PixelAt(0,j,pMask,bitmapDataMsk.Stride);
+                    pixelFea=PixelAt(0,j,p,bitmapDataFea.Stride);
+                    pixelFor=PixelAt(0,j,pFor,bitmapDataFor.Stride);
+                    pixelBkg=PixelAt(0,j,pBkg,bitmapDataBkg.Stride);
+                    pixelMsk=PixelAt(0,j,pMask,bitmapDataMsk.Stride);
                    
                     for(int i=0;i<bmpsize.X;i++)
                     {
                         // PixelAt never returns null for a non-null base, so this check only
                         // catches an unlocked buffer.
-                        if(p0==null||p1==null||p2==null||p3==null)
+                        if(pixelFea==null||pixelBkg==null||pixelFor==null||pixelMsk==null)
                             break;
                         // Mask value 255 gives pure foreground and 0 gives pure background. For
                         // example x=128, foreground 200 and background 0 gives 128*200/255 = 100.
-                        x=p3->red;//mask gray r=g=b,so we need only one.
-                        r=(byte)((x*p2->red+(255-x)*p1->red)/255);
-                        g=(byte)((x*p2->green+(255-x)*p1->green)/255);
-                        b=(byte)((x*p2->blue+(255-x)*p1->blue)/255);
+                        x=pixelMsk->red;//mask gray r=g=b,so we need only one.
+                        r=(byte)((x*pixelFor->red+(255-x)*pixelBkg->red)/255);
+                        g=(byte)((x*pixelFor->green+(255-x)*pixelBkg->green)/255);
+                        b=(byte)((x*pixelFor->blue+(255-x)*pixelBkg->blue)/255);
 
-                        p0->red=r;
-                        p0->green=g;
-                        p0->blue=b;
+                        pixelFea->red=r;
+                        pixelFea->green=g;
+                        pixelFea->blue=b;
                         // Alpha comes only from the foreground and is not blended.
-                        p0->alpha=p2->alpha;
+                        pixelFea->alpha=pixelFor->alpha;
 
-                        p0++;
-                        p1++;
-                        p2++;
-                        p3++;
+                        pixelFea++;
+                        pixelBkg++;
+                        pixelFor++;
+                        pixelMsk++;
                     }  
                 }
 
@@ -138,14 +138,14 @@ namespace alteLor.PhotoController
         /// <param name="x">The x-position of the pixel</param>
         /// <param name="y">The y-position of the pixel</param>
         /// <param name="pbase">The base memory address</param>
-        /// <param name="width">The bitmap width.</param>
+        /// <param name="stride">The length of a row in bytes.</param>
         /// <returns></returns>
-        internal unsafe static PixelData *PixelAt(int x,int y, byte *pbase,int width)
+        internal unsafe static PixelData *PixelAt(int x,int y, byte *pbase,int stride)
         {
             byte * p=pbase;
             // Address = base + y*stride + x*pixelSize. The stride passed in must be the row length
             // in bytes.
-            p+=(y*width+x*sizeof(PixelData));
+            p+=(y*stride+x*sizeof(PixelData));
             return (PixelData*) p;
         }
 
