@@ -230,7 +230,7 @@ namespace alteLor.PhotoController
             for(int i=0;i<points.Length;i++)
             {
                 points[i].X+=(float)(Length*1.5);
-                points[i].Y+=(float)(h);
+                points[i].Y+=h;
             }
             DrawBorder(pgb,Length);
 

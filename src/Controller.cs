@@ -420,13 +420,12 @@ namespace alteLor.PhotoController
         public Image Scale(int width, int height)
         {
             // oldImage is read directly here, so an image must already be loaded.
-            Rectangle viewRect = new Rectangle(0, 0, width, height);
             // Dividing pixels by DPI gives the physical size in inches, so the physical aspect
             // ratio is kept even when the two resolutions differ. For 800x600 at 96 DPI that is
             // 8.33x6.25 in. A 400x400 box gives ratio = min(400/8.33, 400/6.25) = min(48, 64) =
             // 48, which yields 400x300 pixels.
             SizeF imageSize = new SizeF(oldImage.Width / oldImage.HorizontalResolution, oldImage.Height / oldImage.VerticalResolution);
-            float ratio = Math.Min(viewRect.Width / imageSize.Width, viewRect.Height / imageSize.Height);
+            float ratio = Math.Min(width / imageSize.Width, height / imageSize.Height);
             imageSize.Width *= ratio;
             imageSize.Height *= ratio;
             // The casts truncate toward zero, so the result can be a pixel short of the box. A
@@ -773,12 +772,11 @@ namespace alteLor.PhotoController
             InitGraphics(ref g);
 
             //Draw the old image
-            Point ptLeftUp = new Point(x, y);
             // The image is copied at its own pixel size with its top-left corner at (x, y).
             // Negative values shift it up or left so that part falls off the canvas, and any area
             // it does not cover keeps the background. The DPI copied by BuildSameImage keeps this
             // DPI-aware overload at 1:1.
-            g.DrawImage(oldImage, ptLeftUp.X, ptLeftUp.Y, imageRect(), GraphicsUnit.Pixel);
+            g.DrawImage(oldImage, x, y, imageRect(), GraphicsUnit.Pixel);
             //set it to oldImage	
             oldImage = (Image)canvasTemp.Clone();
             g.Dispose();
@@ -1137,9 +1135,9 @@ namespace alteLor.PhotoController
             // Each channel is scaled by component/255. Color.FromArgb(255, 128, 0) keeps red,
             // multiplies green by about 0.502 and removes blue. The alpha row is identity and the
             // last row adds no offset, so alpha is untouched.
-            float RatioRed = (float)Convert.ToDouble(color.R) / 255;
-            float RatioGreen = (float)Convert.ToDouble(color.G) / 255;
-            float RatioBlue = (float)Convert.ToDouble(color.B) / 255;
+            float RatioRed = color.R / 255f;
+            float RatioGreen = color.G / 255f;
+            float RatioBlue = color.B / 255f;
             float[][] ptsArray =
               {	new float[] {RatioRed, 0, 0, 0, 0},
 					new float[] {0, RatioGreen, 0, 0, 0},
@@ -1338,8 +1336,6 @@ namespace alteLor.PhotoController
             if (fi.Exists)
                 File.Delete(fi.FullName);
 
-            Encoder enc_Compression = Encoder.Compression;
-            Encoder enc_Quality = Encoder.Quality;
             ImageCodecInfo ici = null;
             EncoderParameters eps;
             EncoderParameter ep1, ep2;
@@ -1385,10 +1381,9 @@ namespace alteLor.PhotoController
                         }
                         else if (compressionType == CompressionType.GifWebSafe)
                         {
-                            GIFPaletteQuantizer pal;
                             // A generated 216-entry palette is used, and transparent and
                             // transparencyColor are passed on.
-                            pal = new GIFPaletteQuantizer(GIFPaletteQuantizer.GeneratePalette(216), transparent, transparencyColor);
+                            GIFPaletteQuantizer pal = new GIFPaletteQuantizer(GIFPaletteQuantizer.GeneratePalette(216), transparent, transparencyColor);
                             using (Bitmap quantized = pal.Quantize(oldImage, oldPixelFormat))
                             {
                                 quantized.Save(DestFileName, ImageFormat.Gif);
@@ -1397,10 +1392,9 @@ namespace alteLor.PhotoController
                         }
                         else if (compressionType == CompressionType.GifStandard256)
                         {
-                            GIFPaletteQuantizer pal;
                             // This constructor takes no transparency arguments, so transparent and
                             // transparencyColor have no effect in this mode.
-                            pal = new GIFPaletteQuantizer(GIFPaletteQuantizer.GeneratePalette(256));
+                            GIFPaletteQuantizer pal = new GIFPaletteQuantizer(GIFPaletteQuantizer.GeneratePalette(256));
                             using (Bitmap quantized = pal.Quantize(oldImage, oldPixelFormat))
                             {
                                 quantized.Save(DestFileName, ImageFormat.Gif);
@@ -1410,9 +1404,8 @@ namespace alteLor.PhotoController
                         }
                         else if (compressionType == CompressionType.GifAdaptive)
                         {
-                            GIFPaletteQuantizer pal;
                             // The palette is derived from the current working image.
-                            pal = new GIFPaletteQuantizer(GIFPaletteQuantizer.Adaptive(oldImage), transparent, transparencyColor);
+                            GIFPaletteQuantizer pal = new GIFPaletteQuantizer(GIFPaletteQuantizer.Adaptive(oldImage), transparent, transparencyColor);
                             using (Bitmap quantized = pal.Quantize(oldImage, oldPixelFormat))
                             {
                                 quantized.Save(DestFileName, ImageFormat.Gif);
@@ -1435,9 +1428,9 @@ namespace alteLor.PhotoController
                 // GetEncoderInfo returns null when no installed encoder has this MIME type.
                 ici = GetEncoderInfo(MIME);
                 eps = new EncoderParameters(2);
-                ep1 = new EncoderParameter(enc_Compression, (long)ev);
+                ep1 = new EncoderParameter(Encoder.Compression, (long)ev);
                 eps.Param[0] = ep1;
-                ep2 = new EncoderParameter(enc_Quality, Quality);
+                ep2 = new EncoderParameter(Encoder.Quality, Quality);
                 eps.Param[1] = ep2;
                 // The parameters are disposed only after the save has used them.
                 oldImage.Save(DestFileName, ici, eps);
@@ -1464,8 +1457,6 @@ namespace alteLor.PhotoController
             checkDispose();
 
             #region Save
-            Encoder enc_Compression = Encoder.Compression;
-            Encoder enc_Quality = Encoder.Quality;
             ImageCodecInfo ici = null;
             String MIME = "image/jpeg";
             switch (photoFormat)
@@ -1503,24 +1494,21 @@ namespace alteLor.PhotoController
                         }
                         else if (compressionType == CompressionType.GifWebSafe)
                         {
-                            GIFPaletteQuantizer pal;
-                            pal = new GIFPaletteQuantizer(GIFPaletteQuantizer.GeneratePalette(216), transparent, transparencyColor);
+                            GIFPaletteQuantizer pal = new GIFPaletteQuantizer(GIFPaletteQuantizer.GeneratePalette(216), transparent, transparencyColor);
                             oldImage = pal.Quantize(oldImage, oldPixelFormat);
 
                             return (Image)oldImage.Clone();
                         }
                         else if (compressionType == CompressionType.GifStandard256)
                         {
-                            GIFPaletteQuantizer pal;
-                            pal = new GIFPaletteQuantizer(GIFPaletteQuantizer.GeneratePalette(256));
+                            GIFPaletteQuantizer pal = new GIFPaletteQuantizer(GIFPaletteQuantizer.GeneratePalette(256));
                             oldImage = pal.Quantize(oldImage, oldPixelFormat);
 
                             return (Image)oldImage.Clone();
                         }
                         else if (compressionType == CompressionType.GifAdaptive)
                         {
-                            GIFPaletteQuantizer pal;
-                            pal = new GIFPaletteQuantizer(GIFPaletteQuantizer.Adaptive(oldImage), transparent, transparencyColor);
+                            GIFPaletteQuantizer pal = new GIFPaletteQuantizer(GIFPaletteQuantizer.Adaptive(oldImage), transparent, transparencyColor);
                             oldImage = pal.Quantize(oldImage, oldPixelFormat);
 
 
@@ -1539,9 +1527,9 @@ namespace alteLor.PhotoController
             ici = GetEncoderInfo(MIME);
             CtToEv(compressionType, out ev);
             EncoderParameters eps = new EncoderParameters(2);
-            EncoderParameter ep1 = new EncoderParameter(enc_Compression, (long)ev);
+            EncoderParameter ep1 = new EncoderParameter(Encoder.Compression, (long)ev);
             eps.Param[0] = ep1;
-            EncoderParameter ep2 = new EncoderParameter(enc_Quality, Quality);
+            EncoderParameter ep2 = new EncoderParameter(Encoder.Quality, Quality);
             eps.Param[1] = ep2;
             MemoryStream ms = new MemoryStream();
             oldImage.Save(ms, ici, eps);

@@ -226,7 +226,7 @@ namespace alteLor.PhotoController
         /// <param name="fillmode">The fill method.</param>
         public void BuildClosedCurveMask(Point[] pt,FillMode fillmode)  
         {
-            BuildClosedCurveMask(pt,fillmode,(float)0.5);
+            BuildClosedCurveMask(pt,fillmode,0.5f);
         }
         /// <summary>
         /// Build a closed curve mask with default Tension value 0.5.
@@ -235,7 +235,7 @@ namespace alteLor.PhotoController
         /// <param name="fillmode">The fill method.</param>
         public void BuildClosedCurveMask(PointF[] pt,FillMode fillmode)  
         {
-            BuildClosedCurveMask(pt,fillmode,(float)0.5);
+            BuildClosedCurveMask(pt,fillmode,0.5f);
         }
         /// <summary>
         /// Build a closed curve mask.
